@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using ESRI.ArcGIS.Client.Toolkit.DataSources;
-using ESRI.ArcGIS.Client.Projection;
 using ESRI.ArcGIS.Client;
 using System.Security.AccessControl;
 using System.Security.Principal;
