@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Net.Sockets;
+using System.Net;
 using WELNEVEL.NAVIS.Commons.Stubs;
 using Xunit;
 
@@ -86,8 +86,7 @@ namespace WELNEVEL.NAVIS.Commons.Tests
             _server.Dispose();
             var manager = new LicenseManager(LicenseFile, pattern);
 
-            var error = Assert.ThrowsAny<Exception>(() => manager.ChangeLicenseCode("1234-5678"));
-            Assert.IsNotType<LicenseException>(error);
+            Assert.Throws<WebException>(() => manager.ChangeLicenseCode("1234-5678"));
             Assert.Null(manager.RefreshLicense());
         }
     }
