@@ -10,7 +10,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using WELNEVEL.Framework.Rawe.Core;
-using WELNEVEL.NAVIS.Commons;
 
 namespace WELNEVEL.NAVIS.Commons.Example
 {
