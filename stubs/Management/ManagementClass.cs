@@ -34,23 +34,21 @@ namespace System.Management
                 throw new NotSupportedException("Unknown management class: " + _path);
 
             var instances = new ManagementObjectCollection();
-            foreach (var block in File.ReadAllText("/proc/cpuinfo").Split(new[] { "\n\n" }, StringSplitOptions.RemoveEmptyEntries))
-            {
-                var fields = block.Split('\n').Select(line => line.Split(new[] { ':' }, 2))
-                    .Where(pair => pair.Length == 2)
-                    .ToLookup(pair => pair[0].Trim(), pair => pair[1].Trim());
-                if (!fields.Contains("processor"))
-                    continue;
-
-                var identity = string.Join("|", IdentifyingFields.Select(name => fields[name].FirstOrDefault()));
-                using (var sha = SHA256.Create())
+            using (var sha = SHA256.Create())
+                foreach (var block in File.ReadAllText("/proc/cpuinfo").Split(new[] { "\n\n" }, StringSplitOptions.RemoveEmptyEntries))
                 {
+                    var fields = block.Split('\n').Select(line => line.Split(new[] { ':' }, 2))
+                        .Where(pair => pair.Length == 2)
+                        .ToLookup(pair => pair[0].Trim(), pair => pair[1].Trim());
+                    if (!fields.Contains("processor"))
+                        continue;
+
+                    var identity = string.Join("|", IdentifyingFields.Select(name => fields[name].FirstOrDefault()));
                     var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(identity));
                     var processor = new ManagementObject();
                     processor.Properties["ProcessorId"] = new PropertyData { Value = BitConverter.ToString(hash, 0, 8).Replace("-", "") };
                     instances.Add(processor);
                 }
-            }
             return instances;
         }
 
