@@ -226,6 +226,7 @@ namespace WELNEVEL.NAVIS.Commons
         {
             // Prints meters with one decimal; the unit is fixed to m and ignores the base-unit
             // setting.
+            if (value == null) return "-";
             var z = System.Convert.ToDouble(value);
             var str = double.IsNaN(z) ? "-" : string.Format(ALTITUDE_FORMAT_STRING, z);
             return str;

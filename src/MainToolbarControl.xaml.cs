@@ -36,7 +36,7 @@ namespace WELNEVEL.NAVIS.Commons
             {
 
                 // On recomposition, controls that are no longer exported are removed from their
-                // parent ItemsControl before the stack is rebuilt.
+                // parent panel before the stack is rebuilt.
                 if (_loadedToolControls != null)
                 {
                     var currentControls = _menuControls.Intersect(_loadedToolControls);
@@ -45,7 +45,7 @@ namespace WELNEVEL.NAVIS.Commons
                     {
                         if (!currentControls.Contains(control))
                         {
-                            (control.Control.Parent as ItemsControl).Items.Remove(control);
+                            (control.Control.Parent as Panel).Children.Remove(control.Control);
                         }
                     }
 
@@ -65,6 +65,7 @@ namespace WELNEVEL.NAVIS.Commons
                             c.Control.Height = 34;
                             c.Control.Margin = new System.Windows.Thickness(2);
                         }
+                        ToolStack.Children.Remove(c.Control);
                         ToolStack.Children.Add(c.Control);
                     }
                 );
