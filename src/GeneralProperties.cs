@@ -59,27 +59,27 @@ namespace WELNEVEL.NAVIS.Commons
             return _control;
         }
 
-        private string uRedmineUri;
-        private string uRedmineProjectIdentifier;
-        private string uRedmineCrashReporter;
-        private string uRedmineBBReporter;
-        private string uRedminePasswd;
-        private string uMainWindowTitle;
-        private string uApplicationTheme;
+        private string _redmineUri;
+        private string _redmineProjectIdentifier;
+        private string _redmineCrashReporter;
+        private string _redmineBBReporter;
+        private string _redminePasswd;
+        private string _mainWindowTitle;
+        private string _applicationTheme;
         [Browsable(false)]
-        public string RedmineUri { get => uRedmineUri; set => uRedmineUri = value; }
+        public string RedmineUri { get => _redmineUri; set => _redmineUri = value; }
         [Browsable(false)]
-        public string RedmineProjectIdentifier { get => uRedmineProjectIdentifier; set => uRedmineProjectIdentifier = value; }
+        public string RedmineProjectIdentifier { get => _redmineProjectIdentifier; set => _redmineProjectIdentifier = value; }
         [Browsable(false)]
-        public string RedmineCrashReporter { get => uRedmineCrashReporter; set => uRedmineCrashReporter = value; }
+        public string RedmineCrashReporter { get => _redmineCrashReporter; set => _redmineCrashReporter = value; }
         [Browsable(false)]
-        public string RedmineBBReporter { get => uRedmineBBReporter; set => uRedmineBBReporter = value; }
+        public string RedmineBBReporter { get => _redmineBBReporter; set => _redmineBBReporter = value; }
         [Browsable(false)]
-        public string RedminePasswd { get => uRedminePasswd; set => uRedminePasswd = value; }
+        public string RedminePasswd { get => _redminePasswd; set => _redminePasswd = value; }
         [Browsable(false)]
-        public string MainWindowTitle { get => uMainWindowTitle; set => uMainWindowTitle = value; }
+        public string MainWindowTitle { get => _mainWindowTitle; set => _mainWindowTitle = value; }
         [Browsable(false)]
-        public string ApplicationTheme { get => uApplicationTheme; set => uApplicationTheme = value; }
+        public string ApplicationTheme { get => _applicationTheme; set => _applicationTheme = value; }
 
         [Browsable(false)]
         public object BaseUnitObject
