@@ -146,8 +146,8 @@ namespace WELNEVEL.NAVIS.Commons
         {
 
             if (value == null) return "-";
-            var coord = System.Convert.ToDouble(value);
-            return ConvertToString(coord);
+            var val = System.Convert.ToDouble(value);
+            return ConvertToString(val);
         }
 
         public object ConvertBack(object value, Type targetType,

@@ -44,30 +44,30 @@ namespace WELNEVEL.NAVIS.Commons
             return speedMs * 1.94384449244;
         }
 
-        private string FormatMetricSpeed(double Speed)
+        private string FormatMetricSpeed(double speed)
         {
             string str = "";
-            double speedKmh = KnotsToKmh(Speed);
+            double speedKmh = KnotsToKmh(speed);
             // 10 kn is 18.52 km/h and shows as 18.5. 0.5 kn is 0.926 km/h, which is not above 1,
             // so it shows as 0.926 / 3.6 ≈ 0.3 m/s. A NaN input fails this comparison and takes
             // the else branch, which prints a dash.
             if (speedKmh > 1)
             {
-                str = Double.IsNaN(Speed) ? "-" : string.Format("{0:F1} {1}", speedKmh, GetKPH());
+                str = Double.IsNaN(speed) ? "-" : string.Format("{0:F1} {1}", speedKmh, GetKPH());
             }
             else
             {
                 //fall down to m/s
                 var speedMs = speedKmh * 1000 / 3600;
-                str = Double.IsNaN(Speed) ? "-" : string.Format("{0:F1} {1}", speedMs, GetMPS());
+                str = Double.IsNaN(speed) ? "-" : string.Format("{0:F1} {1}", speedMs, GetMPS());
             }
 
             return str;
         }
 
-        private string FormatNautilSpeed(double Speed)
+        private string FormatNautilSpeed(double speed)
         {
-            return Double.IsNaN(Speed) ? "-" : string.Format("{0:F1} {1}", Speed, GetKnots());
+            return Double.IsNaN(speed) ? "-" : string.Format("{0:F1} {1}", speed, GetKnots());
         }
 
 
