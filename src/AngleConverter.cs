@@ -228,8 +228,7 @@ namespace WELNEVEL.NAVIS.Commons
             // setting.
             if (value == null) return "-";
             var z = System.Convert.ToDouble(value);
-            var str = double.IsNaN(z) ? "-" : string.Format(ALTITUDE_FORMAT_STRING, z);
-            return str;
+            return double.IsNaN(z) ? "-" : string.Format(ALTITUDE_FORMAT_STRING, z);
         }
 
         public object ConvertBack(object value, Type targetType,
@@ -246,11 +245,10 @@ namespace WELNEVEL.NAVIS.Commons
         public object Convert(object value, Type targetType, object parameter,
             System.Globalization.CultureInfo culture)
         {
-            string dash = "-";
             // Only a null value gives a dash; any other value, even an empty string, gets a
             // suffix.
             if (value == null)
-                return dash;
+                return "-";
             var str = string.Empty;
             var prop = APluginProperties<GeneralProperties>.Instance;
 

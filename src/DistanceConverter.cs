@@ -79,7 +79,6 @@ namespace WELNEVEL.NAVIS.Commons
         private string FormatNautilDistance(double dist)
         {
             if (Double.IsNaN(dist)) return "-";
-            string str;
             var milesFromMeters = MetersToMiles(dist);
             string dispFormat;
             // Precision shrinks as the value grows: 3704 m is 2 NM and prints 2, 20000 m is about
@@ -97,8 +96,7 @@ namespace WELNEVEL.NAVIS.Commons
                 dispFormat = "{0:0.##} {1}";
             }
 
-            str = string.Format(dispFormat, milesFromMeters, ATranslator<TH>.Localise("distance_unit_nauticalmiles_short"));
-            return str;
+            return string.Format(dispFormat, milesFromMeters, ATranslator<TH>.Localise("distance_unit_nauticalmiles_short"));
         }
 
         #region IValueConverter Members
@@ -112,8 +110,7 @@ namespace WELNEVEL.NAVIS.Commons
             string str = "";
             if (_generalProperties == null)
             {
-                str = FormatMetricDistance(dist);
-                return str;
+                return FormatMetricDistance(dist);
             }
 
             switch (_generalProperties.BaseUnit)

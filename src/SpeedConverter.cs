@@ -95,8 +95,7 @@ namespace WELNEVEL.NAVIS.Commons
             string str = "";
             if (_generalProperties == null)
             {
-                str = FormatMetricSpeed(spd);
-                return  str;
+                return FormatMetricSpeed(spd);
             }
 
             switch (_generalProperties.BaseUnit)
